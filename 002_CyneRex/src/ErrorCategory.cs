@@ -1,0 +1,7 @@
+internal enum ErrorCategory {
+    BadArgument,
+    ValidationFailed,
+    ApplicationError,
+    Cancelled,
+    Unhandled,
+}

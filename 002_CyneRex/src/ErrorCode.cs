@@ -1,0 +1,8 @@
+internal enum ErrorCode {
+    InvalidInput,
+    Unknown,
+    NotFound,
+    Forbidden,
+    Unauthorized,
+    Cancelled,
+}

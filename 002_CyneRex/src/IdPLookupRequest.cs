@@ -1,0 +1,6 @@
+using System;
+
+internal sealed class IdPLookupRequest
+{
+    public Uri Realm { get; set; }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace OpenMetrics.Metrics
+{
+    internal sealed class MetricsStaticInfo : IMetricsStaticInfo
+    {
+        public string UserId { get; } = Guid.NewGuid().ToString();
+    }
+}
