@@ -33,7 +33,7 @@ while (true)
     else if (req.HttpMethod == "POST" && path == "/v1/metrics")
     {
         // ExportMetricsServiceRequest: resource_metrics (1) > scope_metrics (2) > metrics (2) > name (1).
-        names = string.Join(", ", from rm in Fields(body, 1) from sm in Fields(rm, 2) from m in Fields(sm, 2) from n in Fields(m, 1) select Encoding.UTF8.GetString(n));
+        names = string.Join(", ", from rm in Fields(body, 1) from sm in Fields(rm, 2) from m in Fields(sm, 2) from n in Fields(m, 1) select Encoding.UTF8.GetString(n)) is { Length: > 0 } found ? found : "(none)";
         ctx.Response.ContentType = "application/x-protobuf";
     }
     else
