@@ -94,7 +94,7 @@ namespace HardwareInfo
 							BinaryCodec.AddressTableHeader header = (BinaryCodec.AddressTableHeader)Marshal.PtrToStructure(intPtr, Type.GetTypeFromHandle(MetadataResolution.MetadataTokenResolver.GetTypeHandleFromToken(33554499)));
 							for (int i = 0; i < (long)((ulong)header.AddressLength); i++)
 							{
-								text = (string)BinaryCodec.AdapterInfoReader.ConcatStrings(text, header.Address[i].ToString(ResourceStrings.StringTable.Lookup(996)));
+								text = (string)BinaryCodec.AdapterInfoReader.ConcatStrings(text, header.Address[i].ToString(StringSource.ResourceLookup.Lookup(996)));
 							}
 							list.Add(text);
 							intPtr = header.Next;
@@ -158,7 +158,7 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static object GetString(int id)
 			{
-				return ResourceStrings.StringTable.Lookup(id);
+				return StringSource.ResourceLookup.Lookup(id);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -237,8 +237,8 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public static ArbitraryInteger Exponentiate(ArbitraryInteger e, ArbitraryInteger o)
 			{
-				// A modulus that fits in one word takes a separate path that returns e reduced by
-				// that word.
+				// A modulus that fits in one word takes a separate path that returns the inverse of e
+				// modulo that word.
 				if (o.DataLength == 1u)
 				{
 					return (ArbitraryInteger)ModExpHelper.FromUInt(ModExpHelper.ModUInt(e, o.Data[0]));
@@ -280,7 +280,7 @@ namespace HardwareInfo
 				// exists only when it is 1, so a non-coprime pair throws ArithmeticException.
 				if (remainders[0] != 1u)
 				{
-					throw new ArithmeticException(ResourceStrings.StringTable.Lookup(2350));
+					throw new ArithmeticException(StringSource.ResourceLookup.Lookup(2350));
 				}
 				// This is the final coefficient update that the loop skipped once the divisor
 				// reached zero.

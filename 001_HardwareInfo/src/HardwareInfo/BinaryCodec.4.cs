@@ -14,7 +14,7 @@ namespace HardwareInfo
         {
             private ElementCollection elements;
 
-            private ArrayList entries;
+            internal ArrayList entries;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public DataReader(TextReader reader): this(reader, default(IniOptions))

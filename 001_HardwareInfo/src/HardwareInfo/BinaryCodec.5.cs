@@ -45,7 +45,7 @@ namespace HardwareInfo
 
                     for (int j = 0; j < GetChildCount(section); j++)
                     {
-                        attribute = section.GetAttribute(j);
+                        attribute = section.GetEntry(j);
                         // Only key and comment entries are written. Entries of any other kind are
                         // skipped silently.
                         switch (attribute.GetKind())
@@ -163,7 +163,7 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetElementAt(object collection, int index)
             {
-                return ((ElementCollection)collection).Get(index);
+                return ((ElementCollection)collection)[index];
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetElementName(object section)
@@ -193,7 +193,7 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static int GetChildCount(object section)
             {
-                return ((InfoSection)section).GetCount();
+                return ((InfoSection)section).EntryCount;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static int GetElementCount(object collection)
@@ -223,7 +223,7 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void AddChild(object section, object text)
             {
-                ((InfoSection)section).AddText((string)text);
+                ((InfoSection)section).AddIndexedEntry((string)text);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetNodeName(object reader)
@@ -233,12 +233,12 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object FindElement(object collection, object name)
             {
-                return ((ElementCollection)collection).Find((string)name);
+                return ((ElementCollection)collection)[(string)name];
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void AddElement(object collection, object section)
             {
-                ((ElementCollection)collection).Add((InfoSection)section);
+                ((ElementCollection)collection).AddSection((InfoSection)section);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetNodeData(object reader)
@@ -248,7 +248,7 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void AddAttributes(object section, object name, object data, object value)
             {
-                ((InfoSection)section).Set((string)name, (string)data, (string)value);
+                ((InfoSection)section).SetEntry((string)name, (string)data, (string)value);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static bool IsEmptyNode(object reader)

@@ -25,34 +25,34 @@ namespace HardwareInfo
                     keyHex += keyData[index].ToString(StringSource.ResourceLookup.Lookup(1632));
                 }
 
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(8842), keyHex, "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10016), AutoUpdate.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(8842), keyHex, "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10016), AutoUpdate.ToString(), "");
                 // The expiry date is written as year, month and day formatted separately and
                 // joined with no separator, so the reader must rely on the field widths those
                 // formats give.
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10058),
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10058),
                     ExpiresAt.Year.ToString(StringSource.ResourceLookup.Lookup(1640))
                     + ExpiresAt.Month.ToString(StringSource.ResourceLookup.Lookup(1648))
                     + ExpiresAt.Day.ToString(StringSource.ResourceLookup.Lookup(1648)), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(11070), ConfirmExit.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(9860), AllowOffline.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(9898), IsSigned.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(9936), AllowExport.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(9978), AllowPrint.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(11120), IsLocked.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(11174), Kind.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(11224), Revision.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10856), IsEvaluation.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(11070), ConfirmExit.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(9860), AllowOffline.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(9898), IsSigned.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(9936), AllowExport.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(9978), AllowPrint.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(11120), IsLocked.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(11174), Kind.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(11224), Revision.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10856), IsEvaluation.ToString(), "");
 
                 // A fresh key is generated on every build and stored in IconData before it is
                 // written out, so two builds of the same object differ in this attribute and
                 // IconData is overwritten as a side effect.
                 IconData = new AsymmetricKeyHolder().GenerateKey();
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(12054), Convert.ToBase64String(IconData), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10918), IsHashed.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10990), AllowNetwork.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10546), Depth.ToString(), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(10594), Height.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(12054), Convert.ToBase64String(IconData), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10918), IsHashed.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10990), AllowNetwork.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10546), Depth.ToString(), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(10594), Height.ToString(), "");
 
                 // Options are written to a memory stream and the bytes read back with ToArray
                 // before the writer is closed. The writer is not flushed first, so the captured
@@ -69,8 +69,8 @@ namespace HardwareInfo
                 writer.Close();
                 stream.Close();
 
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(12102), optionsHex, "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(11974), CustomerName, "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(12102), optionsHex, "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(11974), CustomerName, "");
 
                 string attributes = "";
                 IDictionaryEnumerator enumerator = Attributes.GetEnumerator();
@@ -95,9 +95,9 @@ namespace HardwareInfo
                 // This replacement runs over the whole joined string after escaping. An empty
                 // attribute table gives an empty string.
                 attributes = attributes.Replace(StringSource.ResourceLookup.Lookup(9044), StringSource.ResourceLookup.Lookup(9050));
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(9056), attributes, "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(9056), attributes, "");
 
-                document.Elements().Add(section);
+                document.Elements.AddSection(section);
                 return document;
             }
 
@@ -176,9 +176,9 @@ namespace HardwareInfo
             {
                 DataReader document = new DataReader();
                 InfoSection section = new InfoSection(StringSource.ResourceLookup.Lookup(12142));
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(12190), EncodeBytes(data), "");
-                section.AddAttribute(StringSource.ResourceLookup.Lookup(12220), EncodeBytes(Iv), "");
-                document.Elements().Add(section);
+                section.SetEntry(StringSource.ResourceLookup.Lookup(12190), EncodeBytes(data), "");
+                section.SetEntry(StringSource.ResourceLookup.Lookup(12220), EncodeBytes(Iv), "");
+                document.Elements.AddSection(section);
 
                 MemoryStream stream = new MemoryStream();
                 StreamWriter writer = new StreamWriter(stream);
@@ -207,8 +207,8 @@ namespace HardwareInfo
                     string cleanPath = path
                         .Replace(StringSource.ResourceLookup.Lookup(12258), "")
                         .Replace(StringSource.ResourceLookup.Lookup(12264), "");
-                    string pathDirectory = Path.GetDirectoryName(cleanPath).ToLower() + StringSource.ResourceLookup.Lookup(12270);
-                    string baseDirectory = (Path.GetDirectoryName(basePath) + StringSource.ResourceLookup.Lookup(12270)).ToLower();
+                    string pathDirectory = System.IO.Path.GetDirectoryName(cleanPath).ToLower() + StringSource.ResourceLookup.Lookup(12270);
+                    string baseDirectory = (System.IO.Path.GetDirectoryName(basePath) + StringSource.ResourceLookup.Lookup(12270)).ToLower();
                     // The match is a substring search on lower-cased directories, so a base
                     // directory found anywhere inside the path's directory counts, not only as a
                     // prefix. On any exception, such as a null path, the path is returned
@@ -218,7 +218,7 @@ namespace HardwareInfo
                         // The cut uses the length of the base directory as given, not lower-cased,
                         // and is taken from the original path, so the prefix must have the same
                         // length in both for the result to line up.
-                        result = path.Substring(Path.GetDirectoryName(basePath).Length).TrimStart(new char[] { '\\' });
+                        result = path.Substring(System.IO.Path.GetDirectoryName(basePath).Length).TrimStart(new char[] { '\\' });
                     }
                     else
                     {
@@ -244,7 +244,7 @@ namespace HardwareInfo
                     {
                         result = path;
                     }
-                    else if (Path.IsPathRooted(path
+                    else if (System.IO.Path.IsPathRooted(path
                         .Replace(StringSource.ResourceLookup.Lookup(12258), "")
                         .Replace(StringSource.ResourceLookup.Lookup(12264), "")))
                     {
@@ -255,7 +255,7 @@ namespace HardwareInfo
                         // A relative path is joined to the base path's directory with a backslash,
                         // with no normalisation. For example, base "C:\proj\a.prj" and path
                         // "img\x.png" give "C:\proj\img\x.png".
-                        result = Path.GetDirectoryName(basePath) + '\\' + path;
+                        result = System.IO.Path.GetDirectoryName(basePath) + '\\' + path;
                     }
                 }
                 catch

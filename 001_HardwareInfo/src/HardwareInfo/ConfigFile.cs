@@ -34,7 +34,7 @@ namespace HardwareInfo
                 // The reader is created before the stream is closed; LoadLicense must not need the
                 // stream open, or this call fails.
                 unpackedStream.Close();
-                LoadLicense(reader);
+                LoadLicense2(reader);
                 // Entry paths are resolved only after LoadLicense has filled them; an empty entry
                 // is left empty rather than resolved against the file path.
                 if (GetLength(Footer2) > 0)
@@ -67,7 +67,7 @@ namespace HardwareInfo
                 // Compress unpacks rather than packs: it runs the same unpack-and-load steps as
                 // LoadFromFile but takes bytes in memory and resolves no paths.
                 unpackedStream.Close();
-                LoadLicense(reader);
+                LoadLicense2(reader);
             }
 
             /// <summary>
@@ -212,7 +212,7 @@ namespace HardwareInfo
             {
                 // Here the file is read by DataReader directly with no unpack step, so this
                 // expects an unpacked settings file.
-                LoadLicense(new DataReader(path));
+                LoadLicense2(new DataReader(path));
                 if (Footer2.Length > 0)
                     Footer2 = ResolvePath(path, Footer2);
                 if (GetLength(Prefix) > 0)

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
-[assembly: AssemblyVersion("2.9.0.0")]
 namespace HardwareInfo
 {
 	internal sealed partial class BinaryCodec
@@ -382,7 +380,7 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public object GetValueAt(int index)
 			{
-				return ((DictionaryEntry)GetListItem(entries, index)).Value;
+				return ((DictionaryEntry)GetListEntry(entries, index)).Value;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -398,8 +396,8 @@ namespace HardwareInfo
 				object key = dictionaryEntry.Key;
 				// The list entry and the hashtable are both updated so that reading by key and
 				// reading by position give the same value.
-				SetListItem(entries, index, new DictionaryEntry(key, value));
-				SetTableItem(lookup, key, value);
+				SetListEntry(entries, index, new DictionaryEntry(key, value));
+				SetTableEntry(lookup, key, value);
 			}
 
 			public object this[object key]
@@ -414,8 +412,8 @@ namespace HardwareInfo
 				{
 					if (TableContains(lookup, key))
 					{
-						SetTableItem(lookup, key, value);
-						SetTableItem(lookup, IndexOf(key), new DictionaryEntry(key, value));
+						SetTableEntry(lookup, key, value);
+						SetListEntry(entries, IndexOfKey(key), new DictionaryEntry(key, value));
 					}
 					else
 					{
@@ -433,9 +431,9 @@ namespace HardwareInfo
 					// Keys and Values return new lists, so changing them does not change the
 					// dictionary.
 					ArrayList arrayList = new ArrayList();
-					for (int i = 0; i < GetListCount(entries); i++)
+					for (int i = 0; i < ListCount(entries); i++)
 					{
-						arrayList.Add(((DictionaryEntry)GetListItem(entries, i)).Key);
+						arrayList.Add(((DictionaryEntry)GetListEntry(entries, i)).Key);
 					}
 					return arrayList;
 				}
@@ -449,7 +447,7 @@ namespace HardwareInfo
 					ArrayList arrayList = new ArrayList();
 					for (int i = 0; i < entries.Count; i++)
 					{
-						AddToList(arrayList, ((DictionaryEntry)GetListItem(entries, i)).Value);
+						ListAdd(arrayList, ((DictionaryEntry)GetListEntry(entries, i)).Value);
 					}
 					return arrayList;
 				}

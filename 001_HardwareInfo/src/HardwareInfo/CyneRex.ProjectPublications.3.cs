@@ -11,7 +11,7 @@ namespace HardwareInfo
             public void LoadLicense2(BinaryCodec.DataReader e)
             {
                 BinaryCodec.InfoSection o;
-                o = e.Elements().GetSection(StringSource.ResourceLookup.Lookup(12018));
+                o = e.Elements[StringSource.ResourceLookup.Lookup(12018)];
                 try
                 {
                     if (o.GetValue(StringSource.ResourceLookup.Lookup(10016)) != null)
@@ -304,7 +304,7 @@ namespace HardwareInfo
                 plain.Seek(0, SeekOrigin.Begin);
                 BinaryCodec.DataReader reader = new BinaryCodec.DataReader(plain);
                 plain.Close();
-                LoadLicense(reader);
+                LoadLicense2(reader);
             }
         }
     }
