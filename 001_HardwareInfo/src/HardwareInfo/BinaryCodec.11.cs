@@ -40,6 +40,9 @@ namespace HardwareInfo
 		{
 			private TextReader input;
 			private string[] lines;
+			private string spacing;
+			private string open;
+			private string close;
 			private int lineNumber;
 			private int linePosition;
 			private NodeKind kind;
@@ -57,6 +60,9 @@ namespace HardwareInfo
 				RuntimeSetup.Initializer.Initialize();
 				this.input = input;
 				lines = input.ReadToEnd().Split(new string[] { StringSource.ResourceLookup.Lookup(3284) }, StringSplitOptions.None);
+				spacing = StringSource.ResourceLookup.Lookup(320);
+				open = StringSource.ResourceLookup.Lookup(3292);
+				close = StringSource.ResourceLookup.Lookup(3298);
 			}
 
 			public string Name
@@ -75,9 +81,6 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public bool Read()
 			{
-				string spacing = StringSource.ResourceLookup.Lookup(320);
-				string open = StringSource.ResourceLookup.Lookup(3292);
-				string close = StringSource.ResourceLookup.Lookup(3298);
 				while (lineNumber < lines.Length)
 				{
 					string line = lines[lineNumber++];
