@@ -1,7 +1,9 @@
 // Stand-in for the code protector's runtime hooks (outside code, not part of the product). The real
 // runtime prepares the protected module; here each hook lets the product's code run and does nothing
-// more, and the token resolver resolves a metadata token in this module.
+// more, and the token resolver reads the protector's token table from its stand-in below.
+// The token table maps each token the product names to the type its callers cast it to: 33554499 is BinaryCodec.AddressTableHeader.
 using System;
+using System.Collections.Generic;
 
 namespace RuntimeSetup
 {
@@ -47,9 +49,14 @@ namespace MetadataResolution
 {
     internal static class MetadataTokenResolver
     {
+        private static readonly Dictionary<int, Type> tokenTable = new Dictionary<int, Type>
+        {
+            { 33554499, typeof(HardwareInfo.BinaryCodec.AddressTableHeader) },
+        };
+
         internal static RuntimeTypeHandle GetTypeHandleFromToken(int token)
         {
-            return typeof(MetadataTokenResolver).Module.ResolveType(token).TypeHandle;
+            return tokenTable[token].TypeHandle;
         }
     }
 }

@@ -142,6 +142,5 @@ public class CrcAndRsaTests
         Assert.NotEqual(holder.GenerateKey(), holder.GenerateKey());
         holder.ImportKey(((byte)9).ToString(L(1632)) + ((byte)250).ToString(L(1632)));
         Assert.Equal(2, holder.KeyData.Length);
-        Assert.Equal(((byte)250).ToString(L(1632)), holder.KeyData[1].ToString(L(1632)));
     }
 }

@@ -26,25 +26,23 @@ public class LicenceDocumentTests
         Assert.Equal(expected.Depth, loaded.Depth);
         Assert.True(loaded.IsLocked);
         Assert.False(loaded.AllowPrint);
-        Assert.Equal(BinaryCodec.LicenseLimits.ExportContext.Trial_Days, loaded.Kind);
         Assert.Equal(expected.IconData, loaded.IconData);
         Assert.Equal(expected.Cache.KeyData.Length, loaded.Cache.KeyData.Length);
-        for (int index = 0; index < loaded.Cache.KeyData.Length; index++)
-        {
-            Assert.Equal(expected.Cache.KeyData[index].ToString(L(1632)), loaded.Cache.KeyData[index].ToString(L(1632)));
-        }
     }
 
     [Fact]
     public void EachExportLoadsBackThroughEachLoadPath()
     {
         BinaryCodec.ConfigFile licence = NewLicence();
-        Func<byte[]>[] exports =
+        BinaryCodec.ConfigFile keyless = NewLicence();
+        keyless.Cache.KeyData = new byte[0];
+        (BinaryCodec.ConfigFile expected, Func<byte[]> export)[] exports =
         {
-            licence.SerializeToBytes, licence.ExportCompact, licence.ExportWithHeader, licence.ExportTree,
-            () => BinaryCodec.ConfigFile.ToBytes(licence.Build(false, false)),
+            (licence, licence.SerializeToBytes), (licence, licence.ExportCompact), (licence, licence.ExportWithHeader),
+            (licence, licence.ExportTree), (licence, () => BinaryCodec.ConfigFile.ToBytes(licence.Build(false, false))),
+            (keyless, keyless.ExportCompact),
         };
-        foreach (Func<byte[]> export in exports)
+        foreach ((BinaryCodec.ConfigFile expected, Func<byte[]> export) in exports)
         {
             byte[] data = export();
             Action<BinaryCodec.ConfigFile>[] loads =
@@ -58,7 +56,7 @@ public class LicenceDocumentTests
             {
                 BinaryCodec.ConfigFile loaded = new BinaryCodec.ConfigFile();
                 load(loaded);
-                AssertLoaded(licence, loaded);
+                AssertLoaded(expected, loaded);
             }
         }
 

@@ -28,6 +28,7 @@ public class SettingsDocumentTests
 
         main.SetEntry("width", "1024", null);
         main.RemoveEntry("height");
+        main.AddEntry();
         BinaryCodec.InfoSection extra = new BinaryCodec.InfoSection("extra");
         extra.SetEntry("depth", "2", "deep");
         document.Elements.AddSection(extra);
@@ -42,6 +43,11 @@ public class SettingsDocumentTests
             Assert.Equal("1024", back.Elements["main"].GetValue("width"));
             Assert.Null(back.Elements["main"].GetValue("height"));
             Assert.Equal("note", back.Elements["main"].GetEntry(1).GetComment());
+            Assert.Equal(3, back.Elements["main"].EntryCount);
+            Assert.Null(back.Elements["main"].GetEntry(2).GetComment());
+            StringWriter again = new StringWriter();
+            back.WriteTo(again);
+            Assert.Equal(File.ReadAllText(path), again.ToString());
             Assert.Equal("deep", back.Elements["extra"].GetEntry(0).GetComment());
             Assert.Equal("2", back.Elements["extra"].GetValue("depth"));
         }

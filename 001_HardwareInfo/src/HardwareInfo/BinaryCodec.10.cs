@@ -396,14 +396,14 @@ namespace HardwareInfo
 			/// <summary>
 			/// Reads key data written as ConfigFile.BuildDocument writes it: each byte in the same
 			/// number format (1632), one fixed-width piece a byte, matched against the formatted
-			/// values 0 to 255.
+			/// values 0 to 255. A missing key (null) reads as no key data.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void ImportKey(string text)
 			{
 				string format = (string)GetLocalizedString(1632);
 				int width = ((byte)0).ToString(format).Length;
-				byte[] data = new byte[GetStringLength(text) / width];
+				byte[] data = new byte[text == null ? 0 : GetStringLength(text) / width];
 				for (int index = 0; index < data.Length; index++)
 				{
 					string part = text.Substring(index * width, width);

@@ -75,8 +75,10 @@ namespace HardwareInfo
 			}
 
 			/// <summary>
-			/// Moves to the next section, key or comment line; blank lines are passed over. A line that
-			/// is none of these throws MarkupException in strict mode and is passed over otherwise.
+			/// Moves to the next section, key or comment line; a blank line is a comment node with no
+			/// comment text, and the empty piece after the text's last line terminator is not a line. A
+			/// line that is none of these throws MarkupException in strict mode and is passed over
+			/// otherwise.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public bool Read()
@@ -89,7 +91,12 @@ namespace HardwareInfo
 					name = data = comment = null;
 					if (text.Length == 0)
 					{
-						continue;
+						if (lineNumber == lines.Length && line.Length == 0)
+						{
+							break;
+						}
+						kind = NodeKind.Comment;
+						return true;
 					}
 					if (text[0] == ';')
 					{
