@@ -362,12 +362,6 @@ namespace HardwareInfo
 			{
 				StartupHelpers.StartupGuard.WarmUp();
 			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void InitializeInstance(object instance)
-			{
-				RuntimeSetup.Initializer.Initialize();
-			}
 		}
 
 		internal sealed partial class AsymmetricKeyHolder

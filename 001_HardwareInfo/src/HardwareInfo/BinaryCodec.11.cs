@@ -342,33 +342,6 @@ namespace HardwareInfo
 			}
 		}
 
-		internal partial class ElementCollection
-		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void InitializeInstance(object instance)
-			{
-				RuntimeSetup.Initializer.Initialize();
-			}
-		}
-
-		internal sealed partial class OrderedDictionary
-		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void InitializeInstance(object instance)
-			{
-				RuntimeSetup.Initializer.Initialize();
-			}
-		}
-
-		internal sealed partial class OrderedDictionaryEnumerator
-		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void InitializeInstance(object instance)
-			{
-				RuntimeSetup.Initializer.Initialize();
-			}
-		}
-
 		internal partial class AdapterInfoReader
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -378,22 +351,19 @@ namespace HardwareInfo
 			}
 		}
 
-		internal sealed partial class IniSettings
+		/// <summary>
+		/// The start-up hooks of the nested classes that call them unqualified.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void InitializeInstance(object instance)
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void ConstructBase(object instance)
-			{
-				RuntimeSetup.Initializer.Initialize();
-			}
+			RuntimeSetup.Initializer.Initialize();
 		}
 
-		internal sealed partial class Crc32Helper
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void ConstructBase(object instance)
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static void ConstructBase(object instance)
-			{
-				RuntimeSetup.Initializer.Initialize();
-			}
+			RuntimeSetup.Initializer.Initialize();
 		}
 	}
 }
