@@ -52,7 +52,7 @@ public class CrcAndRsaTests
         Assert.Equal(uint.MaxValue, InFreshDomain(() =>
         {
             BinaryCodec.Crc32Helper.SeedFromInt(-1);
-            BinaryCodec.Crc32Helper.ResetToDefault();
+            BinaryCodec.Crc32Helper.InitializeTableFromLong(0x100000005L);
             AppDomain.CurrentDomain.SetData("result", BinaryCodec.Crc32Helper.Polynomial);
         }));
         Assert.Equal(5u, InFreshDomain(() =>

@@ -26,7 +26,8 @@ public class SettingsDocumentTests
         Assert.Equal("px", main.GetEntry(0).GetComment());
         Assert.Equal("note", main.GetEntry(1).GetComment());
 
-        main.SetEntry("width", "1024", null);
+        main.SetEntry("width", "1000", "wide");
+        main.AddOrUpdateEntry("width", "1024");
         main.RemoveEntry("height");
         main.AddEntry();
         BinaryCodec.InfoSection extra = new BinaryCodec.InfoSection("extra");
@@ -41,6 +42,7 @@ public class SettingsDocumentTests
             Assert.Equal(2, back.Elements.Count);
             Assert.Equal("main", back.Elements[0].Name);
             Assert.Equal("1024", back.Elements["main"].GetValue("width"));
+            Assert.Equal("wide", back.Elements["main"].GetEntry(0).GetComment());
             Assert.Null(back.Elements["main"].GetValue("height"));
             Assert.Equal("note", back.Elements["main"].GetEntry(1).GetComment());
             Assert.Equal(3, back.Elements["main"].EntryCount);
@@ -92,7 +94,7 @@ public class SettingsDocumentTests
         BinaryCodec.MarkupException error = Assert.Throws<BinaryCodec.MarkupException>(() => reader.Read());
         Assert.Equal(3, error.Line);
         Assert.Equal(4, error.Column);
-        Assert.Equal(new[] { "k", "m" }, new BinaryCodec.DataReader(new StringReader(lines)).Elements["s"].GetEntryNames());
+        Assert.Equal(new[] { "k", "m" }, new BinaryCodec.DataReader(new StringReader("stray=0" + L(3284) + lines)).Elements["s"].GetEntryNames());
     }
 
     [Fact]

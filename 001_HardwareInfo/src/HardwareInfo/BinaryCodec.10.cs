@@ -327,7 +327,7 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static object ToByteArray(object value)
 			{
-				return ((ArbitraryInteger)value).GetBytes();
+				return value == null ? null : ((ArbitraryInteger)value).GetBytes();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

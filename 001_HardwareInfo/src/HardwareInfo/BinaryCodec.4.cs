@@ -368,8 +368,8 @@ namespace HardwareInfo
             [CLSCompliant(false)]
             public static void InitializeTable(uint polynomial)
             {
-                // Only the first call builds the table. Every later call, including ResetToDefault
-                // and SetPolynomial, leaves the first polynomial in place.
+                // Only the first call builds the table. Every later call, including SetPolynomial,
+                // leaves the first polynomial in place; ResetToDefault clears it first.
                 if (tableReady)
                 {
                     return;
@@ -419,6 +419,7 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             public static void ResetToDefault()
             {
+                tableReady = false;
                 SetPolynomial(3988292384u);
             }
 

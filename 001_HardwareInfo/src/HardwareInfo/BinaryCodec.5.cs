@@ -71,8 +71,14 @@ namespace HardwareInfo
             public void Save(string path)
             {
                 StreamWriter writer = new StreamWriter(path);
-                WriteTo(writer);
-                writer.Close();
+                try
+                {
+                    WriteTo(writer);
+                }
+                finally
+                {
+                    writer.Close();
+                }
             }
 
             private void LoadFrom(MarkupReader reader)
@@ -105,8 +111,12 @@ namespace HardwareInfo
                             break;
                         case NodeKind.Key:
                             // Keys attach to the most recently opened section, so a key belongs to
-                            // whichever section header came before it in the text.
-                            AddAttributes(section, GetNodeName(reader), GetNodeData(reader), GetNodeValue(reader));
+                            // whichever section header came before it in the text. A key before the
+                            // first header has no section and is passed over.
+                            if (inSection)
+                            {
+                                AddAttributes(section, GetNodeName(reader), GetNodeData(reader), GetNodeValue(reader));
+                            }
                             break;
                         case NodeKind.Comment:
                             // A comment before the first section header belongs to the document.

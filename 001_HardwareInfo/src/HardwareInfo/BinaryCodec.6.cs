@@ -105,7 +105,7 @@ namespace HardwareInfo
 				{
 					entry = (MarkupAttribute)GetEntryByKey(Tyt9McV2EW, name);
 					SetEntryValue(entry, value);
-					SetEntryComment(entry, sectionName);
+					SetEntryComment(entry, entry.GetComment());
 				}
 			}
 

@@ -209,11 +209,10 @@ namespace HardwareInfo
                         .Replace(StringSource.ResourceLookup.Lookup(12264), "");
                     string pathDirectory = System.IO.Path.GetDirectoryName(cleanPath).ToLower() + StringSource.ResourceLookup.Lookup(12270);
                     string baseDirectory = (System.IO.Path.GetDirectoryName(basePath) + StringSource.ResourceLookup.Lookup(12270)).ToLower();
-                    // The match is a substring search on lower-cased directories, so a base
-                    // directory found anywhere inside the path's directory counts, not only as a
-                    // prefix. On any exception, such as a null path, the path is returned
-                    // unchanged.
-                    if (pathDirectory.IndexOf(baseDirectory) >= 0)
+                    // The match is a prefix search on lower-cased directories, so only a path
+                    // under the base directory is made relative. On any exception, such as a null
+                    // path, the path is returned unchanged.
+                    if (pathDirectory.IndexOf(baseDirectory) == 0)
                     {
                         // The cut uses the length of the base directory as given, not lower-cased,
                         // and is taken from the original path, so the prefix must have the same

@@ -88,9 +88,9 @@ namespace HardwareInfo
 				// ready flag is already set.
 				CachedText3 = "";
 			}
-			// Reaching here after the loops returns "" even though the cached text is not assigned
-			// on this path.
-			return "";
+			// Reaching here after the loops caches "" as well, so later calls also return "".
+			CachedText3 = "";
+			return CachedText3;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -167,7 +167,8 @@ namespace HardwareInfo
 			{
 				CachedText5 = "";
 			}
-			return "";
+			CachedText5 = "";
+			return CachedText5;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -212,7 +213,7 @@ namespace HardwareInfo
 				CachedReady6 = true;
 			}
 			// A null cache fails this test and is normalised to "" below.
-			if (CachedText6 != string.Empty)
+			if (!string.IsNullOrEmpty(CachedText6))
 			{
 				return CachedText6;
 			}
@@ -304,7 +305,7 @@ namespace HardwareInfo
 				}
 				CachedReady8 = true;
 			}
-			if (CachedText8 != string.Empty)
+			if (!string.IsNullOrEmpty(CachedText8))
 			{
 				return CachedText8;
 			}

@@ -377,8 +377,8 @@ namespace HardwareInfo
 				{
 					parameters.P = (byte[])ToByteArray(primeP);
 					parameters.Q = (byte[])ToByteArray(primeQ);
-					parameters.DP = exponentDP.GetBytes();
-					parameters.DQ = exponentDQ.GetBytes();
+					parameters.DP = (byte[])ToByteArray(exponentDP);
+					parameters.DQ = (byte[])ToByteArray(exponentDQ);
 					parameters.InverseQ = (byte[])ToByteArray(coefficientQInv);
 					parameters.D = (byte[])ToByteArray(privateExponentD);
 				}
