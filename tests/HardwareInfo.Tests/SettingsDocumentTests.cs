@@ -110,7 +110,7 @@ public class SettingsDocumentTests
         Assert.Equal(new object[] { 1, 5, 3 }, table.Values.Cast<object>());
         table.Remove("a");
         Assert.Equal(3, table.GetValueAt(1));
-        Assert.Throws<ArgumentOutOfRangeException>(() => table.Insert2(3, "d", 4));
+        Assert.Throws<ArgumentOutOfRangeException>(() => table.Insert(3, "d", 4));
         Assert.Throws<ArgumentException>(() => table.Add("b", 6));
         Assert.Equal(2, table.Count);
     }
@@ -142,7 +142,7 @@ public class SettingsDocumentTests
         Assert.Throws<InvalidOperationException>(() => writer.WriteAssignment("k", "v"));
         writer.WriteSection("s");
         writer.WriteAssignment("k", "v");
-        writer.Close2();
+        writer.Close();
         Assert.Throws<InvalidOperationException>(() => writer.WriteSection("t"));
     }
 }

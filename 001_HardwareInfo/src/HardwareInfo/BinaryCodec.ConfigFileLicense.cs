@@ -8,7 +8,7 @@ namespace HardwareInfo
         internal sealed partial class ConfigFile
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void LoadLicense2(BinaryCodec.DataReader e)
+            public void LoadLicense(BinaryCodec.DataReader e)
             {
                 BinaryCodec.InfoSection o;
                 o = e.Elements[StringSource.ResourceLookup.Lookup(12018)];
@@ -304,7 +304,7 @@ namespace HardwareInfo
                 plain.Seek(0, SeekOrigin.Begin);
                 BinaryCodec.DataReader reader = new BinaryCodec.DataReader(plain);
                 plain.Close();
-                LoadLicense2(reader);
+                LoadLicense(reader);
             }
         }
     }

@@ -34,7 +34,7 @@ namespace HardwareInfo
                 // The reader is created before the stream is closed; LoadLicense must not need the
                 // stream open, or this call fails.
                 unpackedStream.Close();
-                LoadLicense2(reader);
+                LoadLicense(reader);
                 // Entry paths are resolved only after LoadLicense has filled them; an empty entry
                 // is left empty rather than resolved against the file path.
                 if (GetLength(Footer2) > 0)
@@ -67,7 +67,7 @@ namespace HardwareInfo
                 // Compress unpacks rather than packs: it runs the same unpack-and-load steps as
                 // LoadFromFile but takes bytes in memory and resolves no paths.
                 unpackedStream.Close();
-                LoadLicense2(reader);
+                LoadLicense(reader);
             }
 
             /// <summary>
@@ -100,7 +100,7 @@ namespace HardwareInfo
                     if (VerifySignature(owner.Cache.GetRsaProvider(), payload, signature))
                     {
                         // On success the inner payload is parsed again with verify false, which
-                        // takes the plain branch below and loads it with LoadLicense2.
+                        // takes the plain branch below and loads it with LoadLicense.
                         ParseEncrypted(payload, false, owner);
                     }
                     else
@@ -128,7 +128,7 @@ namespace HardwareInfo
                 SetPosition(resultStream, 0L);
                 DataReader resultReader = new DataReader((Stream)resultStream);
                 resultStream.Close();
-                LoadLicense2(resultReader);
+                LoadLicense(resultReader);
                 // Reached only for unverified input, so IsLoaded is false after a plain parse.
                 IsLoaded = verify;
             }
@@ -212,7 +212,7 @@ namespace HardwareInfo
             {
                 // Here the file is read by DataReader directly with no unpack step, so this
                 // expects an unpacked settings file.
-                LoadLicense2(new DataReader(path));
+                LoadLicense(new DataReader(path));
                 if (Footer2.Length > 0)
                     Footer2 = ResolvePath(path, Footer2);
                 if (GetLength(Prefix) > 0)

@@ -213,7 +213,7 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EndElement(object writer)
             {
-                ((MarkupTextWriter)writer).Close2();
+                ((MarkupTextWriter)writer).Close();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static NodeKind GetNodeKind(object reader)

@@ -193,7 +193,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ReadBytes2(object reader, int count)
+            internal static object ReadBytes(object reader, int count)
             {
                 return ((BinaryReader)reader).ReadBytes(count);
             }
@@ -211,7 +211,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ReadLine2(object reader)
+            internal static object ReadLine(object reader)
             {
                 return ((TextReader)reader).ReadLine();
             }
@@ -236,7 +236,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ToXmlString2(object algorithm, bool includePrivateParameters)
+            internal static object ToXmlString(object algorithm, bool includePrivateParameters)
             {
                 // Passing true includes the private key parameters in the XML.
                 return ((AsymmetricAlgorithm)algorithm).ToXmlString(includePrivateParameters);
@@ -256,7 +256,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ToCharArray2(object text)
+            internal static object ToCharArray(object text)
             {
                 return ((string)text).ToCharArray();
             }
@@ -270,7 +270,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void FromXmlString2(object algorithm, object xml)
+            internal static void FromXmlString(object algorithm, object xml)
             {
                 ((AsymmetricAlgorithm)algorithm).FromXmlString((string)xml);
             }

@@ -31,7 +31,7 @@ namespace HardwareInfo
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void Close2()
+			public void Close()
 			{
 				CloseWriter(writer);
 				// The state is marked Closed after the writer is closed, and every later write

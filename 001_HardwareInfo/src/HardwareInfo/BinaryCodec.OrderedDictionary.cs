@@ -45,12 +45,12 @@ namespace HardwareInfo
             /// <summary>
             /// Also copies from the hashtable, in the same hash order as CopyTo.
             /// </summary>
-            public void CopyTo2(DictionaryEntry[] array, int index)
+            public void CopyTo(DictionaryEntry[] array, int index)
             {
                 TableCopyTo(lookup, array, index);
             }
 
-            public void Insert2(int index, object key, object value)
+            public void Insert(int index, object key, object value)
             {
                 // An index equal to Count appends at the end. A negative index passes this check
                 // and is left for ArrayList.Insert to reject.
@@ -78,7 +78,7 @@ namespace HardwareInfo
                 }
             }
 
-            public void RemoveAt2(int index)
+            public void RemoveAt(int index)
             {
                 if (index >= Count)
                 {
