@@ -29,7 +29,7 @@ public class HardwareAndBoxTests
         Assert.Matches("^[0-9A-F]{4}-[0-9A-F]{4}$", secondary);
         Assert.NotEqual(primary, secondary);
         Assert.NotEqual(primary, BinaryCodec.ColorConverter.CallWithFourFlagsB(true, true, true, true));
-        Assert.NotNull(BinaryCodec.ColorConverter.GetPrimaryValue());
+        Assert.NotNull(BinaryCodec.ColorConverter.GetFirstDiskName());
     }
 
     [Fact]

@@ -12,15 +12,15 @@ namespace HardwareInfo
 		/// first call queries; later calls return the cache.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static string QueryDriveSerialNumber()
+		private static string QueryAdapterValue()
 		{
-			if (CachedReady3)
+			if (adapterValueReady)
 			{
-				return CachedText3;
+				return adapterValue;
 			}
 			// The ready flag is set before querying, so a failure or empty result is never retried
 			// on later calls.
-			CachedReady3 = true;
+			adapterValueReady = true;
 			try
 			{
 				ArrayList MACAddressList = new ArrayList();
@@ -49,8 +49,8 @@ namespace HardwareInfo
 					// for the lookup below.
 					if (value != null && value.ToString().Trim() != string.Empty && value.ToString()[0] != '\u001f')
 					{
-						CachedText3 = value.ToString().Trim();
-						return CachedText3;
+						adapterValue = value.ToString().Trim();
+						return adapterValue;
 					}
 					// Addresses are tried in the order the first query returned them.
 					MACAddressList.Add(queryObj[(string)GetString(1254)].ToString());
@@ -77,8 +77,8 @@ namespace HardwareInfo
 							// moves on to the next one.
 							break;
 						}
-						CachedText3 = nicValue.ToString().Trim().Replace((string)GetString(320), "");
-						return CachedText3;
+						adapterValue = nicValue.ToString().Trim().Replace((string)GetString(320), "");
+						return adapterValue;
 					}
 				}
 			}
@@ -86,11 +86,11 @@ namespace HardwareInfo
 			{
 				// On any failure the cached text is "", and the empty result is final because the
 				// ready flag is already set.
-				CachedText3 = "";
+				adapterValue = "";
 			}
 			// Reaching here after the loops caches "" as well, so later calls also return "".
-			CachedText3 = "";
-			return CachedText3;
+			adapterValue = "";
+			return adapterValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -98,31 +98,31 @@ namespace HardwareInfo
 		{
 			// A failing settings read caches the fallback string instead, so the read is attempted
 			// only once.
-			if (!CachedReady4)
+			if (!machineIdReady)
 			{
-				CachedReady4 = true;
+				machineIdReady = true;
 				try
 				{
-					CachedText4 = (string)GetSettingsValue();
+					machineId = (string)GetSettingsValue();
 				}
 				catch
 				{
-					CachedText4 = (string)GetString(1416);
+					machineId = (string)GetString(1416);
 				}
 			}
-			return CachedText4;
+			return machineId;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static string QueryDiskIdentifiers()
+		private static string QueryAdapterValueByAddress()
 		{
-			// Same two-pass scheme as the drive serial query, but adapters are not filtered by the
+			// Same two-pass scheme as QueryAdapterValue, but adapters are not filtered by the
 			// extra flag and the first pass never returns a value directly.
-			if (CachedReady5)
+			if (adapterValueByAddressReady)
 			{
-				return CachedText5;
+				return adapterValueByAddress;
 			}
-			CachedReady5 = true;
+			adapterValueByAddressReady = true;
 			try
 			{
 				ArrayList searcher1info = new ArrayList();
@@ -158,25 +158,25 @@ namespace HardwareInfo
 						{
 							break;
 						}
-						CachedText5 = nicValue.ToString().Trim();
-						return CachedText5;
+						adapterValueByAddress = nicValue.ToString().Trim();
+						return adapterValueByAddress;
 					}
 				}
 			}
 			catch
 			{
-				CachedText5 = "";
+				adapterValueByAddress = "";
 			}
-			CachedText5 = "";
-			return CachedText5;
+			adapterValueByAddress = "";
+			return adapterValueByAddress;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static string QueryFirstAdapterValue()
+		private static string QueryFirstDiskName()
 		{
 			// The ready flag is set after the query, so it is still set when the query throws and
 			// the cache keeps its prior contents.
-			if (!CachedReady6)
+			if (!firstDiskNameReady)
 			{
 				try
 				{
@@ -205,26 +205,26 @@ namespace HardwareInfo
 						{
 						}
 					}
-					CachedText6 = disk_name;
+					firstDiskName = disk_name;
 				}
 				catch
 				{
 				}
-				CachedReady6 = true;
+				firstDiskNameReady = true;
 			}
 			// A null cache fails this test and is normalised to "" below.
-			if (!string.IsNullOrEmpty(CachedText6))
+			if (!string.IsNullOrEmpty(firstDiskName))
 			{
-				return CachedText6;
+				return firstDiskName;
 			}
-			CachedText6 = "";
-			return CachedText6;
+			firstDiskName = "";
+			return firstDiskName;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string QueryFirstBoardSerial()
 		{
-			if (!CachedReady7)
+			if (!firstBoardSerialReady)
 			{
 				string text = string.Empty;
 				try
@@ -257,21 +257,21 @@ namespace HardwareInfo
 				catch
 				{
 				}
-				CachedText7 = text;
-				CachedReady7 = true;
+				firstBoardSerial = text;
+				firstBoardSerialReady = true;
 			}
-			if (CachedText7 != string.Empty)
+			if (firstBoardSerial != string.Empty)
 			{
-				return CachedText7;
+				return firstBoardSerial;
 			}
-			CachedText7 = "";
-			return CachedText7;
+			firstBoardSerial = "";
+			return firstBoardSerial;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string QueryBiosVersion()
 		{
-			if (!CachedReady8)
+			if (!biosVersionReady)
 			{
 				try
 				{
@@ -298,19 +298,19 @@ namespace HardwareInfo
 						{
 						}
 					}
-					CachedText8 = disk_name;
+					biosVersion = disk_name;
 				}
 				catch
 				{
 				}
-				CachedReady8 = true;
+				biosVersionReady = true;
 			}
-			if (!string.IsNullOrEmpty(CachedText8))
+			if (!string.IsNullOrEmpty(biosVersion))
 			{
-				return CachedText8;
+				return biosVersion;
 			}
-			CachedText8 = "";
-			return CachedText8;
+			biosVersion = "";
+			return biosVersion;
 		}
 	}
 }

@@ -120,9 +120,9 @@ namespace HardwareInfo
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static object GetPrimaryValue()
+			internal static object GetFirstDiskName()
 			{
-				return BinaryCodec.QueryFirstAdapterValue();
+				return BinaryCodec.QueryFirstDiskName();
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -139,9 +139,8 @@ namespace HardwareInfo
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static object GetRandomSource()
+			internal static object GetPhysicalAddress()
 			{
-				// Despite the method name, this returns the adapter's physical address.
 				return BinaryCodec.AdapterInfoReader.GetPhysicalAddress();
 			}
 
@@ -197,21 +196,21 @@ namespace HardwareInfo
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static object GetSecondaryValue()
+			internal static object GetAdapterValueByAddress()
 			{
-				return BinaryCodec.QueryDiskIdentifiers();
+				return BinaryCodec.QueryAdapterValueByAddress();
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static object GetTertiaryValue()
+			internal static object GetDeviceName()
 			{
 				return BinaryCodec.QueryDeviceName();
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static object GetQuaternaryValue()
+			internal static object GetAdapterValue()
 			{
-				return BinaryCodec.QueryDriveSerialNumber();
+				return BinaryCodec.QueryAdapterValue();
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -8,10 +8,10 @@ namespace HardwareInfo
 {
 	internal sealed partial class BinaryCodec
 	{
-		private static bool CachedReady3, CachedReady4, CachedReady5, CachedReady6, CachedReady7, CachedReady8;
-		private static bool CachedReady9, CachedReady10, CachedReady11, CachedReady12, CachedReady13, CachedReady14;
-		private static string CachedText3, CachedText4, CachedText5, CachedText6, CachedText7, CachedText8;
-		private static string CachedText9, CachedText10, CachedText11, CachedText12, CachedText13, CachedText14;
+		private static bool adapterValueReady, machineIdReady, adapterValueByAddressReady, firstDiskNameReady, firstBoardSerialReady, biosVersionReady;
+		private static bool processorIdReady, computerNameReady, compositeKeyReady, environmentValueReady, hostValueReady, boardSerialReady;
+		private static string adapterValue, machineId, adapterValueByAddress, firstDiskName, firstBoardSerial, biosVersion;
+		private static string processorId, computerName, compositeKey, environmentValue, hostValue, boardSerial;
 
 		/// <summary>
 		/// Packs the stream's bytes. The stream may already be closed by the writer that filled it.
@@ -117,9 +117,9 @@ namespace HardwareInfo
 			case 1:
 				return ReadBoardSerial() + QueryFirstBoardSerial() + QueryWmiSerial() + QueryFirstWmiValue();
 			case 2:
-				return (string)ColorConverter.GetRandomSource() + string.Concat(AdapterInfoReader.GetAdapterAddresses()) + (string)ColorConverter.GetQuaternaryValue() + (string)ColorConverter.GetSecondaryValue();
+				return (string)ColorConverter.GetPhysicalAddress() + string.Concat(AdapterInfoReader.GetAdapterAddresses()) + (string)ColorConverter.GetAdapterValue() + (string)ColorConverter.GetAdapterValueByAddress();
 			default:
-				return (string)ColorConverter.GetPrimaryValue() + (string)ColorConverter.GetTertiaryValue();
+				return (string)ColorConverter.GetFirstDiskName() + (string)ColorConverter.GetDeviceName();
 			}
 		}
 
@@ -176,10 +176,10 @@ namespace HardwareInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void ResetCore()
 		{
-			CachedReady3 = CachedReady4 = CachedReady5 = CachedReady6 = CachedReady7 = CachedReady8 = false;
-			CachedReady9 = CachedReady10 = CachedReady11 = CachedReady12 = CachedReady13 = CachedReady14 = false;
-			CachedText3 = CachedText4 = CachedText5 = CachedText6 = CachedText7 = CachedText8 = null;
-			CachedText9 = CachedText10 = CachedText11 = CachedText12 = CachedText13 = CachedText14 = null;
+			adapterValueReady = machineIdReady = adapterValueByAddressReady = firstDiskNameReady = firstBoardSerialReady = biosVersionReady = false;
+			processorIdReady = computerNameReady = compositeKeyReady = environmentValueReady = hostValueReady = boardSerialReady = false;
+			adapterValue = machineId = adapterValueByAddress = firstDiskName = firstBoardSerial = biosVersion = null;
+			processorId = computerName = compositeKey = environmentValue = hostValue = boardSerial = null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -17,7 +17,7 @@ namespace HardwareInfo
 				{
 					// This counts every entry, including numbered comment lines, not just named
 					// values.
-					return Tyt9McV2EW.Count;
+					return entries.Count;
 				}
 			}
 
@@ -29,7 +29,7 @@ namespace HardwareInfo
 				// null, so callers cannot tell these apart.
 				if (ContainsEntry(name))
 				{
-					MarkupAttribute entry = (MarkupAttribute)GetEntryByKey(Tyt9McV2EW, name);
+					MarkupAttribute entry = (MarkupAttribute)GetEntryByKey(entries, name);
 					value = (string)GetEntryValue(entry);
 				}
 				return value;
@@ -40,7 +40,7 @@ namespace HardwareInfo
 			{
 				// The index counts every entry in table order, comment lines included, so it runs
 				// from 0 to EntryCount - 1.
-				return (MarkupAttribute)GetEntryAt(Tyt9McV2EW, index);
+				return (MarkupAttribute)GetEntryAt(entries, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -48,9 +48,9 @@ namespace HardwareInfo
 			{
 				ArrayList names = new ArrayList();
 				MarkupAttribute entry = null;
-				for (int index = 0; index < GetCount(Tyt9McV2EW); index++)
+				for (int index = 0; index < GetCount(entries); index++)
 				{
-					entry = (MarkupAttribute)GetEntryAt(Tyt9McV2EW, index);
+					entry = (MarkupAttribute)GetEntryAt(entries, index);
 					// Only Valid entries are named, so the result can be shorter than EntryCount
 					// when numbered comment lines are present.
 					if (GetEntryKind(entry) == NodeKind.Valid)
@@ -70,7 +70,7 @@ namespace HardwareInfo
 				// A missing key reads as null here, and any stored entry is a non-null
 				// MarkupAttribute, so null means absent. This is also true for numbered comment
 				// lines.
-				return Tyt9McV2EW[name] != null;
+				return entries[name] != null;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -80,13 +80,13 @@ namespace HardwareInfo
 				if (!ContainsEntry(name))
 				{
 					entry = new MarkupAttribute(name, value, NodeKind.Valid, comment);
-					AddToTable(Tyt9McV2EW, name, entry);
+					AddToTable(entries, name, entry);
 				}
 				else
 				{
 					// Updating in place keeps the entry's position and its kind. Only the value
 					// and comment change.
-					entry = (MarkupAttribute)GetEntryByKey(Tyt9McV2EW, name);
+					entry = (MarkupAttribute)GetEntryByKey(entries, name);
 					SetEntryValue(entry, value);
 					SetEntryComment(entry, comment);
 				}
@@ -99,11 +99,11 @@ namespace HardwareInfo
 				if (!ContainsEntry(name))
 				{
 					entry = new MarkupAttribute(name, value, NodeKind.Valid, null);
-					AddToTable(Tyt9McV2EW, name, entry);
+					AddToTable(entries, name, entry);
 				}
 				else
 				{
-					entry = (MarkupAttribute)GetEntryByKey(Tyt9McV2EW, name);
+					entry = (MarkupAttribute)GetEntryByKey(entries, name);
 					SetEntryValue(entry, value);
 					SetEntryComment(entry, entry.GetComment());
 				}
@@ -119,7 +119,7 @@ namespace HardwareInfo
 				// Numbered lines carry no value and use NodeKind.File, so GetEntryNames skips them
 				// and GetValue returns null for them.
 				MarkupAttribute entry = new MarkupAttribute(name, null, NodeKind.File, comment);
-				AddToTable(Tyt9McV2EW, name, entry);
+				AddToTable(entries, name, entry);
 				// The counter advances only after the add, so an add that throws does not use up a
 				// number.
 				nextIndex++;
@@ -137,7 +137,7 @@ namespace HardwareInfo
 				// Removing a name that is not present does nothing.
 				if (ContainsEntry(name))
 				{
-					RemoveFromTable(Tyt9McV2EW, name);
+					RemoveFromTable(entries, name);
 				}
 			}
 

@@ -8,7 +8,7 @@ namespace HardwareInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string ReadProcessorId()
 		{
-			if (!CachedReady9)
+			if (!processorIdReady)
 			{
 				try
 				{
@@ -50,41 +50,41 @@ namespace HardwareInfo
 							}
 						}
 					}
-					CachedText9 = text;
+					processorId = text;
 				}
 				catch
 				{
 				}
 				// The flag is set even when the lookup above threw, so a failure is never retried
-				// and later calls return whatever CachedText9 already held.
-				CachedReady9 = true;
+				// and later calls return whatever processorId already held.
+				processorIdReady = true;
 			}
-			return CachedText9;
+			return processorId;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string ReadComputerName()
 		{
-			if (!CachedReady10)
+			if (!computerNameReady)
 			{
 				try
 				{
 					// Combines user and machine values around the same separator that
 					// ReadCompositeKey uses.
-					CachedText10 = (string)CombineValues(GetUserValue(), StringSource.ResourceLookup.Lookup(990), GetMachineValue());
+					computerName = (string)CombineValues(GetUserValue(), StringSource.ResourceLookup.Lookup(990), GetMachineValue());
 				}
 				catch
 				{
 				}
-				CachedReady10 = true;
+				computerNameReady = true;
 			}
-			return CachedText10;
+			return computerName;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 		private static string ReadCompositeKey()
 		{
-			if (!CachedReady11)
+			if (!compositeKeyReady)
 			{
 				try
 				{
@@ -96,27 +96,27 @@ namespace HardwareInfo
 					array[2] = ReadHostValue();
 					array[3] = StringSource.ResourceLookup.Lookup(990);
 					array[4] = ReadBoardSerial();
-					CachedText11 = string.Concat(array);
+					compositeKey = string.Concat(array);
 				}
 				catch
 				{
 				}
-				CachedReady11 = true;
+				compositeKeyReady = true;
 			}
-			return CachedText11;
+			return compositeKey;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string ReadEnvironmentValue()
 		{
-			if (!CachedReady12)
+			if (!environmentValueReady)
 			{
 				// There is no try here, so an exception leaves the flag false and the next call
 				// queries again.
-				CachedText12 = (string)GetEnvironmentValue();
-				CachedReady12 = true;
+				environmentValue = (string)GetEnvironmentValue();
+				environmentValueReady = true;
 			}
-			return CachedText12;
+			return environmentValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -160,12 +160,12 @@ namespace HardwareInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string ReadHostValue()
 		{
-			if (!CachedReady13)
+			if (!hostValueReady)
 			{
-				CachedText13 = (string)GetHostValue();
-				CachedReady13 = true;
+				hostValue = (string)GetHostValue();
+				hostValueReady = true;
 			}
-			return CachedText13;
+			return hostValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -211,14 +211,14 @@ namespace HardwareInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string ReadBoardSerial()
 		{
-			if (!CachedReady14)
+			if (!boardSerialReady)
 			{
 				// QueryWmiBoardSerial never throws and never returns null, so the first answer,
 				// even an empty one, is kept for the process lifetime.
-				CachedText14 = QueryWmiBoardSerial();
-				CachedReady14 = true;
+				boardSerial = QueryWmiBoardSerial();
+				boardSerialReady = true;
 			}
-			return CachedText14;
+			return boardSerial;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -306,7 +306,7 @@ namespace HardwareInfo
 
 		internal sealed partial class InfoSection
 		{
-			private OrderedDictionary Tyt9McV2EW;
+			private OrderedDictionary entries;
 			private string sectionName;
 			private string comment;
 			private int nextIndex;
@@ -323,7 +323,7 @@ namespace HardwareInfo
 				Initialize();
 				sectionName = name;
 				this.comment = comment;
-				Tyt9McV2EW = new OrderedDictionary();
+				entries = new OrderedDictionary();
 			}
 
 			public string Name
