@@ -30,7 +30,7 @@ public class CrcAndRsaTests
         BinaryCodec.Crc32Helper.ResetToDefault();
         byte[] check = { 0x26, 0x39, 0xF4, 0xCB };
         Assert.Equal(check, BinaryCodec.Crc32Helper.ComputeCrc32(Encoding.ASCII.GetBytes("123456789")));
-        Assert.Equal(check, BinaryCodec.Crc32Helper.EncodeAscii("123456789"));
+        Assert.Equal(check, BinaryCodec.Crc32Helper.ComputeAsciiCrc32("123456789"));
         Assert.Equal(string.Concat(check.Select(b => b.ToString(L(996)))), BinaryCodec.Crc32Helper.FormatCrcHex("123456789"));
         Assert.Equal(new byte[4], BinaryCodec.Crc32Helper.ComputeCrc32(new byte[0]));
     }
@@ -88,7 +88,7 @@ public class CrcAndRsaTests
         {
             try
             {
-                return (BinaryCodec.ArbitraryInteger)helper.GetMethod("Exponentiate").Invoke(null, new object[] { e, o });
+                return (BinaryCodec.ArbitraryInteger)helper.GetMethod("ModInverse").Invoke(null, new object[] { e, o });
             }
             catch (TargetInvocationException error)
             {

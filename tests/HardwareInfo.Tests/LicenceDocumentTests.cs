@@ -49,7 +49,7 @@ public class LicenceDocumentTests
             {
                 target => target.ParseEncrypted(data, false, target),
                 target => target.TryParse(data, false, target),
-                target => target.Compress(data),
+                target => target.LoadFromBytes(data),
                 target => target.LoadEncrypted(data),
             };
             foreach (Action<BinaryCodec.ConfigFile> load in loads)

@@ -138,7 +138,7 @@ public class SettingsDocumentTests
     public void WriterRefusesKeysOutsideASectionAndWritesAfterClose()
     {
         BinaryCodec.MarkupTextWriter writer = new BinaryCodec.MarkupTextWriter(new StringWriter());
-        writer.WriteField("comment");
+        writer.WriteComment("comment");
         Assert.Throws<InvalidOperationException>(() => writer.WriteAssignment("k", "v"));
         writer.WriteSection("s");
         writer.WriteAssignment("k", "v");

@@ -235,13 +235,13 @@ namespace HardwareInfo
 			/// = 2*7 + 1.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public static ArbitraryInteger Exponentiate(ArbitraryInteger e, ArbitraryInteger o)
+			public static ArbitraryInteger ModInverse(ArbitraryInteger e, ArbitraryInteger o)
 			{
 				// A modulus that fits in one word takes a separate path that returns the inverse of e
 				// modulo that word.
 				if (o.DataLength == 1u)
 				{
-					return (ArbitraryInteger)ModExpHelper.FromUInt(ModExpHelper.ModUInt(e, o.Data[0]));
+					return (ArbitraryInteger)ModExpHelper.FromUInt(ModExpHelper.InverseOfWord(e, o.Data[0]));
 				}
 				ArbitraryInteger[] coefficients = new ArbitraryInteger[2];
 				coefficients[0] = (ArbitraryInteger)ModExpHelper.FromInt(0);
@@ -349,9 +349,9 @@ namespace HardwareInfo
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static uint ModUInt(object e, uint divisor)
+			internal static uint InverseOfWord(object e, uint divisor)
 			{
-				return BinaryCodec.ModExpHelper.Modulo((BinaryCodec.ArbitraryInteger)e, divisor);
+				return BinaryCodec.ModExpHelper.ModInverseOfWord((BinaryCodec.ArbitraryInteger)e, divisor);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,9 +21,9 @@ namespace HardwareInfo
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static object LookupByName(object value)
+			internal static object ComputeAsciiCrc32(object value)
 			{
-				return BinaryCodec.Crc32Helper.EncodeAscii((string)value);
+				return BinaryCodec.Crc32Helper.ComputeAsciiCrc32((string)value);
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -45,7 +45,7 @@ namespace HardwareInfo
 				}
 				if (withHeader)
 				{
-					DataReader.AddName(document.entries, Header);
+					DataReader.AddComment(document.entries, Header);
 				}
 				return document;
 			}

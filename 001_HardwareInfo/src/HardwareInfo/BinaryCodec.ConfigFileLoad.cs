@@ -52,7 +52,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void Compress(byte[] data)
+            public void LoadFromBytes(byte[] data)
             {
                 byte[] packed = data;
                 MemoryStream packedStream = new MemoryStream();
@@ -64,8 +64,8 @@ namespace HardwareInfo
                 WriteToStream(unpackedStream, unpacked, 0, unpacked.Length);
                 SetPosition(unpackedStream, 0L);
                 DataReader reader = new DataReader((Stream)unpackedStream);
-                // Compress unpacks rather than packs: it runs the same unpack-and-load steps as
-                // LoadFromFile but takes bytes in memory and resolves no paths.
+                // The same unpack-and-load steps as LoadFromFile, for bytes in memory; no paths are
+                // resolved.
                 unpackedStream.Close();
                 LoadLicense(reader);
             }

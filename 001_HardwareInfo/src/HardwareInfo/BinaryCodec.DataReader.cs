@@ -35,13 +35,13 @@ namespace HardwareInfo
 
                 foreach (string comment in entries)
                 {
-                    WriteText(output, comment);
+                    WriteComment(output, comment);
                 }
 
                 for (int i = 0; i < GetElementCount(elements); i++)
                 {
                     section = (InfoSection)GetElementAt(elements, i);
-                    WriteAttribute(output, GetElementName(section), section.GetComment());
+                    WriteSectionHeader(output, GetElementName(section), section.GetComment());
 
                     for (int j = 0; j < GetChildCount(section); j++)
                     {
@@ -54,7 +54,7 @@ namespace HardwareInfo
                                 output.WriteAnnotatedAssignment((string)GetAttributeName(attribute), (string)GetAttributeValue(attribute), attribute.GetComment());
                                 break;
                             case NodeKind.Comment:
-                                WriteText(output, GetAttributeKind(attribute));
+                                WriteComment(output, GetAttributeComment(attribute));
                                 break;
                         }
                     }
@@ -91,7 +91,7 @@ namespace HardwareInfo
 
                 // Reads until the reader reports no more nodes; each pass handles exactly one
                 // node.
-                while (IsEmptyNode(reader))
+                while (ReadNode(reader))
                 {
                     switch (GetNodeKind(reader))
                     {
@@ -128,7 +128,7 @@ namespace HardwareInfo
                             }
                             else
                             {
-                                AddName(entries, GetNodeValue(reader));
+                                AddComment(entries, GetNodeValue(reader));
                             }
                             break;
                     }
@@ -154,7 +154,7 @@ namespace HardwareInfo
                         reader.SetEmptyFlag(false);
                         // In the Colon style, ':' is the only delimiter between a key and its
                         // value.
-                        SplitName(reader, new char[] { ':' });
+                        SetDelimiters(reader, new char[] { ':' });
                         break;
                     case IniOptions.Extended:
                         SetEmptyFlag(reader, false);
@@ -166,9 +166,9 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void WriteText(object writer, object text)
+            internal static void WriteComment(object writer, object text)
             {
-                ((MarkupTextWriter)writer).WriteField((string)text);
+                ((MarkupTextWriter)writer).WriteComment((string)text);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetElementAt(object collection, int index)
@@ -181,9 +181,9 @@ namespace HardwareInfo
                 return ((InfoSection)section).Name;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void WriteAttribute(object writer, object name, object comment)
+            internal static void WriteSectionHeader(object writer, object name, object comment)
             {
-                ((MarkupTextWriter)writer).WriteEntry((string)name, (string)comment);
+                ((MarkupTextWriter)writer).WriteSection((string)name, (string)comment);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetAttributeName(object attribute)
@@ -196,7 +196,7 @@ namespace HardwareInfo
                 return ((MarkupAttribute)attribute).GetValue();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetAttributeKind(object attribute)
+            internal static object GetAttributeComment(object attribute)
             {
                 return ((MarkupAttribute)attribute).GetComment();
             }
@@ -226,7 +226,7 @@ namespace HardwareInfo
                 return ((MarkupReader)reader).GetValue();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int AddName(object list, object value)
+            internal static int AddComment(object list, object value)
             {
                 return ((System.Collections.ArrayList)list).Add(value);
             }
@@ -261,12 +261,12 @@ namespace HardwareInfo
                 ((InfoSection)section).SetEntry((string)name, (string)data, (string)value);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static bool IsEmptyNode(object reader)
+            internal static bool ReadNode(object reader)
             {
                 return ((MarkupReader)reader).Read();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SplitName(object reader, object delimiters)
+            internal static void SetDelimiters(object reader, object delimiters)
             {
                 ((MarkupReader)reader).SetDelimiters((char[])delimiters);
             }

@@ -134,7 +134,7 @@ namespace HardwareInfo
 			{
 				Crc32Helper.ResetToDefault();
 			}
-			return (string)ColorConverter.EncodeBytesToText(ColorConverter.LookupByName(text));
+			return (string)ColorConverter.EncodeBytesToText(ColorConverter.ComputeAsciiCrc32(text));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

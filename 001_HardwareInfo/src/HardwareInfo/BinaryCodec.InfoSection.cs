@@ -53,7 +53,7 @@ namespace HardwareInfo
 					entry = (MarkupAttribute)GetEntryAt(entries, index);
 					// Only Valid entries are named, so the result can be shorter than EntryCount
 					// when numbered comment lines are present.
-					if (GetEntryKind(entry) == NodeKind.Valid)
+					if (GetEntryKind(entry) == NodeKind.Key)
 					{
 						names.Add(GetEntryName(entry));
 					}
@@ -79,7 +79,7 @@ namespace HardwareInfo
 				MarkupAttribute entry = null;
 				if (!ContainsEntry(name))
 				{
-					entry = new MarkupAttribute(name, value, NodeKind.Valid, comment);
+					entry = new MarkupAttribute(name, value, NodeKind.Key, comment);
 					AddToTable(entries, name, entry);
 				}
 				else
@@ -98,7 +98,7 @@ namespace HardwareInfo
 				MarkupAttribute entry = null;
 				if (!ContainsEntry(name))
 				{
-					entry = new MarkupAttribute(name, value, NodeKind.Valid, null);
+					entry = new MarkupAttribute(name, value, NodeKind.Key, null);
 					AddToTable(entries, name, entry);
 				}
 				else
@@ -116,9 +116,9 @@ namespace HardwareInfo
 				// keys. The counter only grows: removing a numbered line never frees its number
 				// for reuse.
 				string name = (string)ConcatObjects(ToStringObject(3152), nextIndex);
-				// Numbered lines carry no value and use NodeKind.File, so GetEntryNames skips them
+				// Numbered lines carry no value and use NodeKind.Comment, so GetEntryNames skips them
 				// and GetValue returns null for them.
-				MarkupAttribute entry = new MarkupAttribute(name, null, NodeKind.File, comment);
+				MarkupAttribute entry = new MarkupAttribute(name, null, NodeKind.Comment, comment);
 				AddToTable(entries, name, entry);
 				// The counter advances only after the add, so an add that throws does not use up a
 				// number.
@@ -405,7 +405,7 @@ namespace HardwareInfo
 
 			private WriterState state;
 
-			private char fieldSeparator;
+			private char commentChar;
 
 			private char keyValueSeparator;
 
@@ -445,7 +445,7 @@ namespace HardwareInfo
 				}
 			}
 
-			public bool AutoFlush
+			public bool AlwaysQuote
 			{
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
@@ -459,7 +459,7 @@ namespace HardwareInfo
 				}
 			}
 
-			public WriterState Options
+			public WriterState State
 			{
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
@@ -468,21 +468,21 @@ namespace HardwareInfo
 				}
 			}
 
-			public char IndentChar
+			public char CommentChar
 			{
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return fieldSeparator;
+					return commentChar;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
-					fieldSeparator = value;
+					commentChar = value;
 				}
 			}
 
-			public char NewLineChar
+			public char KeyValueSeparator
 			{
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get

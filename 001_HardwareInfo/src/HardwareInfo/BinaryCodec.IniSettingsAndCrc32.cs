@@ -453,21 +453,21 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public static byte[] EncodeAscii(string text)
+            public static byte[] ComputeAsciiCrc32(string text)
             {
-                // EncodeText returns the CRC-32 of the ASCII bytes, so this gives the four
+                // ComputeTextCrc32 returns the CRC-32 of the ASCII bytes, so this gives the four
                 // checksum bytes, not the text's own bytes. It throws if the table is not yet
                 // built.
-                return (byte[])EncodeText(text, GetAsciiEncoding());
+                return (byte[])ComputeTextCrc32(text, GetAsciiEncoding());
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public static string FormatCrcHex(string text)
             {
                 string result = "";
-                // Same path as EncodeAscii: the loop formats the four checksum bytes, each with
+                // Same path as ComputeAsciiCrc32: the loop formats the four checksum bytes, each with
                 // the resource-supplied number format, joined in byte order.
-                byte[] bytes = (byte[])EncodeText(text, Encoding.ASCII);
+                byte[] bytes = (byte[])ComputeTextCrc32(text, Encoding.ASCII);
                 for (int index = 0; index < bytes.Length; index++)
                 {
                     result = (string)ConcatStrings(result, bytes[index].ToString((string)GetResourceString(996)));
@@ -531,9 +531,8 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object EncodeText(object text, object encoding)
+            internal static object ComputeTextCrc32(object text, object encoding)
             {
-                // Despite the name, this returns the checksum of the encoded text.
                 return ComputeCrc32FromText((string)text, (Encoding)encoding);
             }
 

@@ -10,9 +10,7 @@ namespace HardwareInfo
 		{
 			Section,
 			Key,
-			Comment,
-			Valid = Key,
-			File = Comment
+			Comment
 		}
 
 		internal enum WriterState

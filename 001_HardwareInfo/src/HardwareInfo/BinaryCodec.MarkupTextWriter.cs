@@ -16,7 +16,7 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public MarkupTextWriter(TextWriter textWriter)
 			{
-				fieldSeparator = ';';
+				commentChar = ';';
 				keyValueSeparator = '=';
 				newLine = (string)GetResourceString(3284);
 				buffer = new StringBuilder();
@@ -63,11 +63,11 @@ namespace HardwareInfo
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteEntry(string section, string comment)
+			public void WriteSection(string section, string comment)
 			{
 				ThrowIfClosed();
 				state = WriterState.InSection;
-				string line = (string)ConcatFour(GetResourceString(3292), section, GetResourceString(3298), FormatOptionalValue(comment));
+				string line = (string)ConcatFour(GetResourceString(3292), section, GetResourceString(3298), FormatComment(comment));
 				WriteLine(line);
 			}
 
@@ -98,7 +98,7 @@ namespace HardwareInfo
 					keyValueSeparator,
 					GetResourceString(320),
 					Quote(value),
-					FormatOptionalValue(comment)
+					FormatComment(comment)
 				};
 				string line = (string)ConcatArray(parts);
 				WriteLine(line);
@@ -109,7 +109,7 @@ namespace HardwareInfo
 			{
 				ThrowIfClosed();
 				// A blank line moves the writer out of Start, but it still does not open a
-				// section, so assignments keep failing until WriteSection or WriteEntry runs.
+				// section, so assignments keep failing until WriteSection runs.
 				if (state == WriterState.Start)
 				{
 					state = WriterState.AfterComment;
@@ -118,7 +118,7 @@ namespace HardwareInfo
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void WriteField(string comment)
+			public void WriteComment(string comment)
 			{
 				ThrowIfClosed();
 				// Same state step as EndLine: comment lines never count as entering a section.
@@ -134,7 +134,7 @@ namespace HardwareInfo
 				}
 				else
 				{
-					WriteLine((string)ConcatObjects(fieldSeparator, GetResourceString(320), comment));
+					WriteLine((string)ConcatObjects(commentChar, GetResourceString(320), comment));
 				}
 			}
 
@@ -213,7 +213,7 @@ namespace HardwareInfo
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string FormatOptionalValue(string comment)
+			private string FormatComment(string comment)
 			{
 				// Null means no trailing comment, so nothing is appended to the line.
 				if (comment == null)
@@ -222,7 +222,7 @@ namespace HardwareInfo
 				}
 				object[] parts = new object[4];
 				parts[0] = GetResourceString(320);
-				parts[1] = fieldSeparator;
+				parts[1] = commentChar;
 				parts[2] = GetResourceString(320);
 				parts[3] = comment;
 				return (string)ConcatArray(parts);
@@ -384,7 +384,7 @@ namespace HardwareInfo
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void InsertAt(int index, object value)
+			public void SetValueAt(int index, object value)
 			{
 				// Only existing positions may be replaced; an index equal to Count is rejected, so
 				// this never appends.

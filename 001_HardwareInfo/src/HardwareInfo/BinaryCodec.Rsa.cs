@@ -177,10 +177,10 @@ namespace HardwareInfo
 		private sealed partial class ModExpHelper
 		{
 			/// <summary>
-			/// The inverse of e modulo one word; a pair that is not coprime throws like Exponentiate.
+			/// The inverse of e modulo one word; a pair that is not coprime throws like ModInverse.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static uint Modulo(ArbitraryInteger e, uint divisor)
+			internal static uint ModInverseOfWord(ArbitraryInteger e, uint divisor)
 			{
 				long previous = 0, current = 1, remainder = divisor, next = (long)(e % divisor);
 				while (next != 0)
