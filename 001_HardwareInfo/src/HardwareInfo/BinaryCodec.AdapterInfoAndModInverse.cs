@@ -32,14 +32,13 @@ namespace HardwareInfo
 					}
 					if (adaptersInfo == 0)
 					{
-						IntPtr intPtr2 = intPtr;
 						// Only the first entry of the returned list is read here, so the result is
 						// the first adapter's address.
-						BinaryCodec.AddressTableHeader header = (BinaryCodec.AddressTableHeader)Marshal.PtrToStructure(intPtr2, BinaryCodec.AdapterInfoReader.TypeFromHandle(MetadataResolution.MetadataTokenResolver.GetTypeHandleFromToken(33554499)));
+						BinaryCodec.AddressTableHeader header = (BinaryCodec.AddressTableHeader)Marshal.PtrToStructure(intPtr, BinaryCodec.AdapterInfoReader.TypeFromHandle(MetadataResolution.MetadataTokenResolver.GetTypeHandleFromToken(33554499)));
 						// Only the first AddressLength bytes of Address are meaningful. Each byte
 						// is formatted with the same format string and appended in order, so a
 						// 6-byte address becomes one concatenated hex string.
-						for (int i = 0; i < (long)((ulong)header.AddressLength); i++)
+						for (int i = 0; i < header.AddressLength; i++)
 						{
 							result = (string)BinaryCodec.AdapterInfoReader.ConcatStrings(result, header.Address[i].ToString((string)BinaryCodec.AdapterInfoReader.GetString(996)));
 						}
@@ -92,7 +91,7 @@ namespace HardwareInfo
 						{
 							text = string.Empty;
 							BinaryCodec.AddressTableHeader header = (BinaryCodec.AddressTableHeader)Marshal.PtrToStructure(intPtr, Type.GetTypeFromHandle(MetadataResolution.MetadataTokenResolver.GetTypeHandleFromToken(33554499)));
-							for (int i = 0; i < (long)((ulong)header.AddressLength); i++)
+							for (int i = 0; i < header.AddressLength; i++)
 							{
 								text = (string)BinaryCodec.AdapterInfoReader.ConcatStrings(text, header.Address[i].ToString(StringSource.ResourceLookup.Lookup(996)));
 							}

@@ -297,7 +297,7 @@ namespace HardwareInfo
 			public override void FromXmlString(string xmlString)
 			{
 				StringReader stringReader = new StringReader(xmlString);
-				XmlTextReader reader = new XmlTextReader((System.IO.TextReader)stringReader);
+				XmlTextReader reader = new XmlTextReader(stringReader);
 				// DTDs are refused, so the key XML cannot pull in external entities.
 				reader.DtdProcessing = DtdProcessing.Prohibit;
 				// Every field is cleared first so that no component of a previously loaded key
@@ -359,9 +359,9 @@ namespace HardwareInfo
 				primeP = !IsSameReference(parameters.P, null) ? new BinaryCodec.ArbitraryInteger(parameters.P) : null;
 				primeQ = !IsSameReference(parameters.Q, null) ? new BinaryCodec.ArbitraryInteger(parameters.Q) : null;
 				exponentDP = !IsSameReference(parameters.DP, null) ? new BinaryCodec.ArbitraryInteger(parameters.DP) : null;
-				exponentDQ = !object.ReferenceEquals((object)parameters.DQ, (object)null) ? new BinaryCodec.ArbitraryInteger(parameters.DQ) : null;
+				exponentDQ = !object.ReferenceEquals(parameters.DQ, null) ? new BinaryCodec.ArbitraryInteger(parameters.DQ) : null;
 				coefficientQInv = !IsSameReference(parameters.InverseQ, null) ? new BinaryCodec.ArbitraryInteger(parameters.InverseQ) : null;
-				privateExponentD = !object.ReferenceEquals((object)parameters.D, (object)null) ? new BinaryCodec.ArbitraryInteger(parameters.D) : null;
+				privateExponentD = !object.ReferenceEquals(parameters.D, null) ? new BinaryCodec.ArbitraryInteger(parameters.D) : null;
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

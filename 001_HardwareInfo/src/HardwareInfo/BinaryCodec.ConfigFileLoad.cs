@@ -21,16 +21,15 @@ namespace HardwareInfo
                 byte[] fileData = new byte[GetStreamLength(fileStream)];
                 fileStream.Read(fileData, 0, fileData.Length);
                 fileStream.Close();
-                byte[] packed = fileData;
                 MemoryStream packedStream = new MemoryStream();
-                WriteToStream(packedStream, packed, 0, packed.Length);
+                WriteToStream(packedStream, fileData, 0, fileData.Length);
                 BinaryCodec codec = new BinaryCodec();
                 byte[] unpacked = (byte[])Unpack(codec, packedStream, true);
                 MemoryStream unpackedStream = new MemoryStream(unpacked.Length);
                 SetPosition(unpackedStream, 0L);
                 WriteToStream(unpackedStream, unpacked, 0, unpacked.Length);
                 SetPosition(unpackedStream, 0L);
-                DataReader reader = new DataReader((Stream)unpackedStream);
+                DataReader reader = new DataReader(unpackedStream);
                 // The reader is created before the stream is closed; LoadLicense must not need the
                 // stream open, or this call fails.
                 unpackedStream.Close();
@@ -54,16 +53,15 @@ namespace HardwareInfo
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void LoadFromBytes(byte[] data)
             {
-                byte[] packed = data;
                 MemoryStream packedStream = new MemoryStream();
-                WriteToStream(packedStream, packed, 0, packed.Length);
+                WriteToStream(packedStream, data, 0, data.Length);
                 BinaryCodec codec = new BinaryCodec();
                 byte[] unpacked = (byte[])Unpack(codec, packedStream, true);
                 MemoryStream unpackedStream = new MemoryStream(unpacked.Length);
                 unpackedStream.Position = 0L;
                 WriteToStream(unpackedStream, unpacked, 0, unpacked.Length);
                 SetPosition(unpackedStream, 0L);
-                DataReader reader = new DataReader((Stream)unpackedStream);
+                DataReader reader = new DataReader(unpackedStream);
                 // The same unpack-and-load steps as LoadFromFile, for bytes in memory; no paths are
                 // resolved.
                 unpackedStream.Close();
@@ -87,7 +85,7 @@ namespace HardwareInfo
                     SetPosition(unpackedStream, 0L);
                     WriteToStream(unpackedStream, unpacked, 0, unpacked.Length);
                     unpackedStream.Position = 0L;
-                    DataReader reader = new DataReader((Stream)unpackedStream);
+                    DataReader reader = new DataReader(unpackedStream);
                     unpackedStream.Close();
                     // The verified form wraps a section holding a base64 payload and its
                     // signature; both are read from the same section, so a missing section or
@@ -126,7 +124,7 @@ namespace HardwareInfo
                 SetPosition(resultStream, 0L);
                 WriteToStream(resultStream, plain, 0, plain.Length);
                 SetPosition(resultStream, 0L);
-                DataReader resultReader = new DataReader((Stream)resultStream);
+                DataReader resultReader = new DataReader(resultStream);
                 resultStream.Close();
                 LoadLicense(resultReader);
                 // Reached only for unverified input, so IsLoaded is false after a plain parse.
@@ -144,7 +142,7 @@ namespace HardwareInfo
                 unpackedStream.Position = 0L;
                 unpackedStream.Write(unpacked, 0, unpacked.Length);
                 unpackedStream.Position = 0L;
-                DataReader reader = new DataReader((Stream)unpackedStream);
+                DataReader reader = new DataReader(unpackedStream);
                 // The stream stays open here because the caller reads from the returned reader.
                 return reader;
             }

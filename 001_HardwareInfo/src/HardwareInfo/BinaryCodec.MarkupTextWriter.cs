@@ -390,7 +390,7 @@ namespace HardwareInfo
 				// this never appends.
 				if (index < 0 || index >= Count)
 				{
-					throw new ArgumentOutOfRangeException((string)StringSource.ResourceLookup.Lookup(3416));
+					throw new ArgumentOutOfRangeException(StringSource.ResourceLookup.Lookup(3416));
 				}
 				DictionaryEntry dictionaryEntry = (DictionaryEntry)entries[index];
 				object key = dictionaryEntry.Key;
