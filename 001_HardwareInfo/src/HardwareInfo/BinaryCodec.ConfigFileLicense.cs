@@ -8,17 +8,17 @@ namespace HardwareInfo
         internal sealed partial class ConfigFile
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void LoadLicense(BinaryCodec.DataReader e)
+            public void LoadLicense(BinaryCodec.DataReader document)
             {
-                BinaryCodec.InfoSection o;
-                o = e.Elements[StringSource.ResourceLookup.Lookup(12018)];
+                BinaryCodec.InfoSection section;
+                section = document.Elements[StringSource.ResourceLookup.Lookup(12018)];
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10016)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10016)) != null)
                     {
-                        if (o.GetValue(StringSource.ResourceLookup.Lookup(10016)).Length > 0)
+                        if (section.GetValue(StringSource.ResourceLookup.Lookup(10016)).Length > 0)
                         {
-                            AutoUpdate = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(10016)));
+                            AutoUpdate = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(10016)));
                         }
                     }
                 }
@@ -28,23 +28,23 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10058)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10058)) != null)
                     {
-                        string year = o.GetValue(StringSource.ResourceLookup.Lookup(10058)).Substring(0, 4);
-                        string month = o.GetValue(StringSource.ResourceLookup.Lookup(10058)).Substring(4, 2);
-                        string day = o.GetValue(StringSource.ResourceLookup.Lookup(10058)).Substring(6, 2);
+                        string year = section.GetValue(StringSource.ResourceLookup.Lookup(10058)).Substring(0, 4);
+                        string month = section.GetValue(StringSource.ResourceLookup.Lookup(10058)).Substring(4, 2);
+                        string day = section.GetValue(StringSource.ResourceLookup.Lookup(10058)).Substring(6, 2);
                         ExpiresAt = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day));
                     }
                 }
                 catch
                 {
                 }
-                Cache.ImportKey(o.GetValue(StringSource.ResourceLookup.Lookup(8842)));
+                Cache.ImportKey(section.GetValue(StringSource.ResourceLookup.Lookup(8842)));
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(11070)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(11070)) != null)
                     {
-                        ConfirmExit = Boolean.Parse(o.GetValue(StringSource.ResourceLookup.Lookup(11070)));
+                        ConfirmExit = Boolean.Parse(section.GetValue(StringSource.ResourceLookup.Lookup(11070)));
                     }
                     else
                     {
@@ -57,9 +57,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(9860)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(9860)) != null)
                     {
-                        AllowOffline = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(9860)));
+                        AllowOffline = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(9860)));
                     }
                     else
                     {
@@ -72,9 +72,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(9898)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(9898)) != null)
                     {
-                        IsSigned = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(9898)));
+                        IsSigned = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(9898)));
                     }
                     else
                     {
@@ -87,9 +87,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(9936)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(9936)) != null)
                     {
-                        AllowExport = Boolean.Parse(o.GetValue(StringSource.ResourceLookup.Lookup(9936)));
+                        AllowExport = Boolean.Parse(section.GetValue(StringSource.ResourceLookup.Lookup(9936)));
                     }
                     else
                     {
@@ -102,9 +102,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(9978)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(9978)) != null)
                     {
-                        AllowPrint = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(9978)));
+                        AllowPrint = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(9978)));
                     }
                     else
                     {
@@ -117,9 +117,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(11120)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(11120)) != null)
                     {
-                        IsLocked = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(11120)));
+                        IsLocked = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(11120)));
                     }
                     else
                     {
@@ -132,9 +132,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(11174)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(11174)) != null)
                     {
-                        Kind = (LicenseLimits.ExportContext)Enum.Parse(typeof(LicenseLimits.ExportContext), o.GetValue(StringSource.ResourceLookup.Lookup(11174)));
+                        Kind = (LicenseLimits.ExportContext)Enum.Parse(typeof(LicenseLimits.ExportContext), section.GetValue(StringSource.ResourceLookup.Lookup(11174)));
                     }
                     else
                     {
@@ -147,9 +147,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(11224)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(11224)) != null)
                     {
-                        Revision = Convert.ToInt32(o.GetValue(StringSource.ResourceLookup.Lookup(11224)));
+                        Revision = Convert.ToInt32(section.GetValue(StringSource.ResourceLookup.Lookup(11224)));
                     }
                     else
                     {
@@ -162,9 +162,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10856)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10856)) != null)
                     {
-                        IsEvaluation = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(10856)));
+                        IsEvaluation = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(10856)));
                     }
                     else
                     {
@@ -177,9 +177,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10918)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10918)) != null)
                     {
-                        IsHashed = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(10918)));
+                        IsHashed = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(10918)));
                     }
                     else
                     {
@@ -196,13 +196,13 @@ namespace HardwareInfo
                 }
                 else
                 {
-                    IconData = Convert.FromBase64String(o.GetValue(StringSource.ResourceLookup.Lookup(12054)));
+                    IconData = Convert.FromBase64String(section.GetValue(StringSource.ResourceLookup.Lookup(12054)));
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10990)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10990)) != null)
                     {
-                        AllowNetwork = Convert.ToBoolean(o.GetValue(StringSource.ResourceLookup.Lookup(10990)));
+                        AllowNetwork = Convert.ToBoolean(section.GetValue(StringSource.ResourceLookup.Lookup(10990)));
                     }
                     else
                     {
@@ -215,9 +215,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10546)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10546)) != null)
                     {
-                        Depth = Convert.ToInt32(o.GetValue(StringSource.ResourceLookup.Lookup(10546)));
+                        Depth = Convert.ToInt32(section.GetValue(StringSource.ResourceLookup.Lookup(10546)));
                     }
                     else
                     {
@@ -230,9 +230,9 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(10594)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(10594)) != null)
                     {
-                        Height = Convert.ToInt32(o.GetValue(StringSource.ResourceLookup.Lookup(10594)));
+                        Height = Convert.ToInt32(section.GetValue(StringSource.ResourceLookup.Lookup(10594)));
                     }
                     else
                     {
@@ -245,7 +245,7 @@ namespace HardwareInfo
                 }
                 try
                 {
-                    CustomerName = o.GetValue(StringSource.ResourceLookup.Lookup(11974));
+                    CustomerName = section.GetValue(StringSource.ResourceLookup.Lookup(11974));
                 }
                 catch
                 {
@@ -254,9 +254,9 @@ namespace HardwareInfo
                 try
                 {
                     Options = null;
-                    if (o.GetValue(StringSource.ResourceLookup.Lookup(12102)) != null)
+                    if (section.GetValue(StringSource.ResourceLookup.Lookup(12102)) != null)
                     {
-                        string digits = o.GetValue(StringSource.ResourceLookup.Lookup(12102));
+                        string digits = section.GetValue(StringSource.ResourceLookup.Lookup(12102));
                         byte[] bytes = new byte[digits.Length / 3];
                         int i = 0;
                         while (i < bytes.Length)
@@ -277,7 +277,7 @@ namespace HardwareInfo
                 try
                 {
                     Attributes.Clear();
-                    string packed = o.GetValue(StringSource.ResourceLookup.Lookup(9056));
+                    string packed = section.GetValue(StringSource.ResourceLookup.Lookup(9056));
                     string[] parts = packed.Split('|');
                     int index = 0;
                     while (index < parts.Length / 2)
@@ -292,12 +292,12 @@ namespace HardwareInfo
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void LoadEncrypted(byte[] e)
+            public void LoadEncrypted(byte[] data)
             {
-                MemoryStream o = new MemoryStream();
-                o.Write(e, 0, e.Length);
+                MemoryStream stream = new MemoryStream();
+                stream.Write(data, 0, data.Length);
                 BinaryCodec codec = new BinaryCodec();
-                byte[] decrypted = codec.DecryptStream(o, true);
+                byte[] decrypted = codec.DecryptStream(stream, true);
                 MemoryStream plain = new MemoryStream(decrypted.Length);
                 plain.Seek(0, SeekOrigin.Begin);
                 plain.Write(decrypted, 0, decrypted.Length);
