@@ -51,7 +51,7 @@ namespace HardwareInfo
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static void TriggerStaticRefresh()
+			internal static void RunStartup()
 			{
 				RuntimeSetup.Initializer.Initialize();
 			}
@@ -243,7 +243,7 @@ namespace HardwareInfo
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			internal static void ResetFromSource()
+			internal static void InitializeStatics()
 			{
 				ModuleSetup.TypeInit.RunStaticInit();
 			}

@@ -282,7 +282,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetLocalizedString(int id)
+            internal static object GetString(int id)
             {
                 return StringSource.ResourceLookup.Lookup(id);
             }

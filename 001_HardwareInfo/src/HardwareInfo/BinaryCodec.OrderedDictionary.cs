@@ -307,7 +307,7 @@ namespace HardwareInfo
 
             internal OrderedDictionaryEnumerator(ArrayList list)
             {
-                FlushTracer();
+                RunStartup();
                 position = -1;
                 InitializeInstance(this);
                 // The list is held by reference, not copied. It must be the dictionary's own
@@ -337,7 +337,7 @@ namespace HardwareInfo
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void FlushTracer()
+            internal static void RunStartup()
             {
                 RuntimeSetup.Initializer.Initialize();
             }

@@ -395,7 +395,7 @@ namespace HardwareInfo
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void ImportKey(string text)
 			{
-				string format = (string)GetLocalizedString(1632);
+				string format = (string)GetString(1632);
 				int width = ((byte)0).ToString(format).Length;
 				byte[] data = new byte[text == null ? 0 : GetStringLength(text) / width];
 				for (int index = 0; index < data.Length; index++)
