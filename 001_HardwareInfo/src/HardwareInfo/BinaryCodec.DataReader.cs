@@ -106,7 +106,7 @@ namespace HardwareInfo
                             }
                             // The text the reader holds on the section node becomes the section's
                             // comment. WriteTo writes it back beside the section header.
-                            section = new InfoSection((string)GetNodeName(reader), reader.GetValue());
+                            section = new InfoSection((string)GetNodeName(reader), reader.GetComment());
                             AddElement(elements, section);
                             break;
                         case NodeKind.Key:
@@ -115,7 +115,7 @@ namespace HardwareInfo
                             // first header has no section and is passed over.
                             if (inSection)
                             {
-                                AddAttributes(section, GetNodeName(reader), GetNodeData(reader), GetNodeValue(reader));
+                                AddEntry(section, GetNodeName(reader), GetNodeValue(reader), GetNodeComment(reader));
                             }
                             break;
                         case NodeKind.Comment:
@@ -124,11 +124,11 @@ namespace HardwareInfo
                             // belongs to the current section.
                             if (inSection)
                             {
-                                AddChild(section, GetNodeValue(reader));
+                                AddChild(section, GetNodeComment(reader));
                             }
                             else
                             {
-                                AddComment(entries, GetNodeValue(reader));
+                                AddComment(entries, GetNodeComment(reader));
                             }
                             break;
                     }
@@ -221,9 +221,9 @@ namespace HardwareInfo
                 return ((MarkupReader)reader).GetKind();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetNodeValue(object reader)
+            internal static object GetNodeComment(object reader)
             {
-                return ((MarkupReader)reader).GetValue();
+                return ((MarkupReader)reader).GetComment();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static int AddComment(object list, object value)
@@ -251,14 +251,14 @@ namespace HardwareInfo
                 ((ElementCollection)collection).AddSection((InfoSection)section);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetNodeData(object reader)
+            internal static object GetNodeValue(object reader)
             {
-                return ((MarkupReader)reader).GetData();
+                return ((MarkupReader)reader).GetValue();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void AddAttributes(object section, object name, object data, object value)
+            internal static void AddEntry(object section, object name, object value, object comment)
             {
-                ((InfoSection)section).SetEntry((string)name, (string)data, (string)value);
+                ((InfoSection)section).SetEntry((string)name, (string)value, (string)comment);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static bool ReadNode(object reader)

@@ -152,7 +152,7 @@ namespace HardwareInfo
 			/// The comment of the current node, or null when it has none.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public string GetValue()
+			public string GetComment()
 			{
 				return comment;
 			}
@@ -161,7 +161,7 @@ namespace HardwareInfo
 			/// The value of the current key.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public string GetData()
+			public string GetValue()
 			{
 				return data;
 			}
