@@ -81,7 +81,7 @@ public class CrcAndRsaTests
     }
 
     [Fact]
-    public void ExponentiateGivesTheModularInverse()
+    public void ModInverseGivesTheModularInverse()
     {
         Type helper = typeof(BinaryCodec).GetNestedType("ModExpHelper", BindingFlags.NonPublic);
         Func<BinaryCodec.ArbitraryInteger, BinaryCodec.ArbitraryInteger, BinaryCodec.ArbitraryInteger> inverse = (e, o) =>

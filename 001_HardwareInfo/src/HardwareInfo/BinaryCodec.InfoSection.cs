@@ -51,7 +51,7 @@ namespace HardwareInfo
 				for (int index = 0; index < GetCount(entries); index++)
 				{
 					entry = (MarkupAttribute)GetEntryAt(entries, index);
-					// Only Valid entries are named, so the result can be shorter than EntryCount
+					// Only Key entries are named, so the result can be shorter than EntryCount
 					// when numbered comment lines are present.
 					if (GetEntryKind(entry) == NodeKind.Key)
 					{
